@@ -64,7 +64,7 @@ public static class Commands
         TMP_InputField field = go.GetComponent<TMP_InputField>();
         if (field != null) screen.Append(" <" + field.text + ">");
         Quaternion r = go.transform.rotation;
-        if (r.w < 0.99999f && r.w > -0.99999f) screen.Append(" rotation " + r.eulerAngles);
+        if (r.x != 0 || r.y != 0 || r.z != 0) screen.Append(" rotation " + r.eulerAngles);
         Animator animator = go.GetComponent<Animator>();
         if (animator?.lastTrigger != null) screen.Append(" animator: " + animator.lastTrigger);
         Renderer renderer = go.GetComponent<Renderer>();

@@ -36,7 +36,7 @@ public static class Program
             while (!lines.IsCompleted && !lines.TryTake(out line, 33)) Frame();
             if (line == null || line.Trim() == "quit") break;
             Console.WriteLine("> " + line);
-            string said = Run(line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+            string said = Run(line.TrimStart().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
             if (said != null) Console.WriteLine(said);
             Console.Write(Commands.Screen());
         }
