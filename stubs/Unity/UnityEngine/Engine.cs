@@ -152,11 +152,8 @@ namespace UnityEngine
         {
             GameObject copy = Copy(original, original.name + "(Clone)");
             copy.transform.parent = parent;
-            if (parent is null)
-            {
-                copy.asset = false;
-                ActivityChanged(copy, false);
-            }
+            copy.asset = false;
+            if (parent is null) ActivityChanged(copy, false);
             return copy;
         }
 
