@@ -4,6 +4,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 
@@ -36,7 +37,7 @@ public static class Program
             while (!lines.IsCompleted && !lines.TryTake(out line, 33)) Frame();
             if (line == null || line.Trim() == "quit") break;
             Console.WriteLine("> " + line);
-            string said = Run(line.TrimStart().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries));
+            string said = Run(line.TrimStart());
             if (said != null) Console.WriteLine(said);
             Console.Write(Commands.Screen());
         }
@@ -44,38 +45,40 @@ public static class Program
         return 0;
     }
 
-    static void Frame()
+    static void Frame() => Engine.Step(Elapsed());
+
+    /// <summary>Real seconds since the last frame.</summary>
+    static float Elapsed()
     {
-        double now = clock.Elapsed.TotalSeconds;
-        Engine.Step((float)(now - last));
+        double now = clock.Elapsed.TotalSeconds, since = now - last;
         last = now;
+        return (float)since;
     }
 
-    static string Run(string[] words)
+    static string Run(string line)
     {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string command = words.Length > 0 ? words[0] : "";
+        float[] n = words.Skip(1).Select(w => float.TryParse(w, NumberStyles.Float, CultureInfo.InvariantCulture, out float v) ? v : float.NaN).ToArray();
         if (command == "click" && words.Length == 2) return Commands.Click(words[1]);
-        if (command == "type" && words.Length >= 2) return Commands.Type(words[1], words.Length == 3 ? words[2] : "");
-        if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+        if (command == "type" && words.Length >= 2)
         {
-            for (double end = clock.Elapsed.TotalSeconds + seconds; clock.Elapsed.TotalSeconds < end;)
+            string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            return Commands.Type(parts[1], parts.Length == 3 ? parts[2] : "");
+        }
+        if (command == "wait" && n.Length == 1 && !float.IsNaN(n[0]))
+        {
+            for (double end = clock.Elapsed.TotalSeconds + n[0]; clock.Elapsed.TotalSeconds < end;)
             {
                 Thread.Sleep(33);
                 Frame();
             }
             return null;
         }
-        if (command == "drag" && words.Length == 3)
+        if (command == "drag" && n.Length == 4 && !n.Any(float.IsNaN))
         {
-            float[] n = Array.ConvertAll((words[1] + " " + words[2]).Split(' ', StringSplitOptions.RemoveEmptyEntries),
-                w => float.Parse(w, CultureInfo.InvariantCulture));
-            if (n.Length == 4)
-            {
-                double now = clock.Elapsed.TotalSeconds;
-                Commands.Drag(n[0], n[1], n[2], n[3], (float)(now - last));
-                last = now;
-                return null;
-            }
+            Commands.Drag(n[0], n[1], n[2], n[3], Elapsed());
+            return null;
         }
         return "commands: click PATH | type PATH TEXT | drag X Y DX DY | wait S | quit";
     }

@@ -13,13 +13,9 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name, InputActionType type, string binding)
         {
-            this.name = name;
-            this.type = type;
             this.binding = binding;
         }
 
-        public string name { get; }
-        public InputActionType type { get; }
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
 
@@ -30,23 +26,17 @@ namespace UnityEngine.InputSystem
         internal void Press(bool down)
         {
             if (binding != "<Pointer>/press") return;
-            (down ? performed : canceled)?.Invoke(new CallbackContext { action = this });
+            (down ? performed : canceled)?.Invoke(new CallbackContext());
         }
 
-        public struct CallbackContext
-        {
-            public InputAction action { get; internal set; }
-            public TValue ReadValue<TValue>() where TValue : struct => action.ReadValue<TValue>();
-        }
+        public struct CallbackContext { }
     }
 
     public class InputActionMap
     {
         readonly List<InputAction> actions = new List<InputAction>();
 
-        public InputActionMap(string name) { this.name = name; }
-
-        public string name { get; }
+        public InputActionMap(string name) { }
 
         public InputAction AddAction(string name, InputActionType type = InputActionType.Value, string binding = null)
         {
@@ -58,7 +48,7 @@ namespace UnityEngine.InputSystem
         public void Enable() { foreach (InputAction action in actions) action.Enable(); }
     }
 
-    /// <summary>The pointer: controls press, position and delta. The delta holds for one frame.</summary>
+    /// <summary>The pointer: its press, position and delta. The delta holds for one frame.</summary>
     public class Pointer
     {
         internal readonly List<InputAction> bound = new List<InputAction>();
@@ -66,12 +56,10 @@ namespace UnityEngine.InputSystem
         public static Pointer current { get; internal set; } = new Pointer();
         public Vector2 position { get; private set; }
         public Vector2 delta { get; internal set; }
-        public bool pressed { get; private set; }
 
         public void Press(Vector2 at)
         {
             position = at;
-            pressed = true;
             foreach (InputAction action in bound.ToArray()) action.Press(true);
         }
 
@@ -83,15 +71,9 @@ namespace UnityEngine.InputSystem
 
         public void Release()
         {
-            pressed = false;
             foreach (InputAction action in bound.ToArray()) action.Press(false);
         }
 
-        internal object Read(string binding) => binding switch
-        {
-            "<Pointer>/position" => position,
-            "<Pointer>/delta" => delta,
-            _ => pressed ? 1f : 0f,
-        };
+        internal object Read(string binding) => binding == "<Pointer>/delta" ? delta : position;
     }
 }

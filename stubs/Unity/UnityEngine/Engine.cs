@@ -86,9 +86,9 @@ namespace UnityEngine
             foreach (Object obj in doomed.ToArray())
                 if (obj is GameObject go && !go.destroyed)
                 {
+                    MarkDestroyed(go);
                     Sleep(go);
                     Detach(go);
-                    MarkDestroyed(go);
                 }
             doomed.Clear();
             Pointer.current.delta = Vector2.zero;

@@ -20,11 +20,7 @@ namespace UnityWebSocket
 
     public class CloseEventArgs : EventArgs { }
 
-    public class ErrorEventArgs : EventArgs
-    {
-        public ErrorEventArgs(string message) { Message = message; }
-        public string Message { get; }
-    }
+    public class ErrorEventArgs : EventArgs { }
 
     public class WebSocket
     {
@@ -34,9 +30,10 @@ namespace UnityWebSocket
         Task running = Task.CompletedTask, sending = Task.CompletedTask;
         bool opened, closed;
 
-        public WebSocket(string address) { Address = address; }
+        readonly string address;
 
-        public string Address { get; }
+        public WebSocket(string address) { this.address = address; }
+
         public event EventHandler<OpenEventArgs> OnOpen;
         public event EventHandler<MessageEventArgs> OnMessage;
         public event EventHandler<CloseEventArgs> OnClose;
@@ -68,11 +65,11 @@ namespace UnityWebSocket
         {
             try
             {
-                await socket.ConnectAsync(new Uri(Address), cancel.Token);
+                await socket.ConnectAsync(new Uri(address), cancel.Token);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                if (!closed) post(() => OnError?.Invoke(this, new ErrorEventArgs(e.Message)));
+                if (!closed) post(() => OnError?.Invoke(this, new ErrorEventArgs()));
                 closed = true;
                 return;
             }
