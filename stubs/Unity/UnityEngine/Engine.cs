@@ -19,6 +19,7 @@ namespace UnityEngine
         static readonly ConcurrentQueue<(int scene, Action raise)> posted = new ConcurrentQueue<(int, Action)>();
         static readonly List<Task> closing = new List<Task>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<Type, int> orders = new Dictionary<Type, int>();
         static int scene;
         static bool loaded;
         static double time;
@@ -53,7 +54,7 @@ namespace UnityEngine
         public static void Load()
         {
             loaded = true;
-            Wake(Ordered(roots.SelectMany(r => Behaviours(r))));
+            Wake(Ordered(SceneBehaviours()));
         }
 
         /// <summary>Keeps an object out of the scene, as an asset (a prefab) is.</summary>
@@ -71,7 +72,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             while (posted.TryDequeue(out var p))
                 if (p.scene == scene) p.raise();
-            List<MonoBehaviour> active = Ordered(roots.ToList().SelectMany(r => Behaviours(r)));
+            List<MonoBehaviour> active = Ordered(SceneBehaviours());
             foreach (MonoBehaviour mb in active)
                 if (mb.enabledState && !mb.started)
                 {
@@ -97,7 +98,7 @@ namespace UnityEngine
         /// <summary>OnApplicationQuit to every component, then a bounded wait for closing sockets.</summary>
         public static void Quit()
         {
-            foreach (MonoBehaviour mb in roots.ToList().SelectMany(r => Behaviours(r)))
+            foreach (MonoBehaviour mb in SceneBehaviours())
                 Send(mb, "OnApplicationQuit");
             Task.WaitAll(closing.ToArray(), TimeSpan.FromSeconds(2));
         }
@@ -231,18 +232,26 @@ namespace UnityEngine
             }
         }
 
+        // Callers take the whole list before sending any message, since messages change the hierarchy.
         static IEnumerable<MonoBehaviour> Behaviours(GameObject go, bool inactiveToo = false)
         {
             if (!inactiveToo && !go.activeInHierarchy) yield break;
-            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>())
                 yield return mb;
-            foreach (Transform child in go.transform.children.ToList())
+            foreach (Transform child in go.transform.children)
                 foreach (MonoBehaviour mb in Behaviours(child.gameObject, inactiveToo))
                     yield return mb;
         }
 
-        static List<MonoBehaviour> Ordered(IEnumerable<MonoBehaviour> list)
-            => list.OrderBy(mb => mb.GetType().GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0).ToList();
+        static List<MonoBehaviour> SceneBehaviours() => roots.SelectMany(r => Behaviours(r)).ToList();
+
+        static List<MonoBehaviour> Ordered(List<MonoBehaviour> list) => list.OrderBy(mb =>
+        {
+            Type type = mb.GetType();
+            if (!orders.TryGetValue(type, out int order))
+                orders[type] = order = type.GetCustomAttribute<DefaultExecutionOrder>()?.order ?? 0;
+            return order;
+        }).ToList();
 
         static void Send(MonoBehaviour mb, string message)
         {
