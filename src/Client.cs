@@ -54,9 +54,23 @@ public class Client : MonoBehaviour
 
     /// <summary>
     /// The timeout starts before the connection attempt, so a slow open still counts against it.
+    /// A previous socket and its timeout are dropped first, so they no longer report.
     /// </summary>
     public void Connect()
     {
+        if (socket != null)
+        {
+            if (timeout != null)
+            {
+                StopCoroutine(timeout);
+            }
+            socket.OnOpen -= Socket_OnOpen;
+            socket.OnClose -= Socket_OnClose;
+            socket.OnMessage -= Socket_OnMessage;
+            socket.OnError -= Socket_OnError;
+            socket.CloseAsync();
+            isConnected = false;
+        }
         socket = new WebSocket(address);
         timeout = Timeout();
         StartCoroutine(timeout);

@@ -27,5 +27,6 @@ public class @InputActions
         public InputAction @Look => m_Wrapper.m_Player_Look;
         public InputAction @Position => m_Wrapper.m_Player_Position;
         public void Enable() => m_Wrapper.m_Player.Enable();
+        public void Disable() => m_Wrapper.m_Player.Disable();
     }
 }

@@ -31,6 +31,13 @@ public class InputManager : MonoBehaviour
         inputActions.Player.Select.canceled += Select_canceled;
     }
 
+    private void OnDestroy()
+    {
+        inputActions.Player.Select.performed -= Select_performed;
+        inputActions.Player.Select.canceled -= Select_canceled;
+        inputActions.Player.Disable();
+    }
+
     private void Select_performed(InputAction.CallbackContext obj)
     {
         OnSelect?.Invoke(this, EventArgs.Empty);

@@ -20,6 +20,7 @@ namespace UnityEngine.InputSystem
         public event Action<CallbackContext> canceled;
 
         public void Enable() => Pointer.current.bound.Add(this);
+        public void Disable() => Pointer.current.bound.Remove(this);
 
         public TValue ReadValue<TValue>() where TValue : struct => (TValue)Pointer.current.Read(binding);
 
@@ -46,6 +47,7 @@ namespace UnityEngine.InputSystem
         }
 
         public void Enable() { foreach (InputAction action in actions) action.Enable(); }
+        public void Disable() { foreach (InputAction action in actions) action.Disable(); }
     }
 
     /// <summary>The pointer: its press, position and delta. The delta holds for one frame.</summary>

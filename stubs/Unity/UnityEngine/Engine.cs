@@ -34,10 +34,11 @@ namespace UnityEngine
 
         public static IReadOnlyList<GameObject> Roots => roots;
 
-        /// <summary>Unloads the scene: its objects count as destroyed, time restarts, and the events
-        /// of its sockets are dropped. A new scene is then built with new GameObjects.</summary>
+        /// <summary>Unloads the scene: its objects get OnDestroy and count as destroyed, time restarts,
+        /// and the events of its sockets are dropped. A new scene is then built with new GameObjects.</summary>
         public static void Clear()
         {
+            foreach (GameObject root in roots.ToList()) Ending(root);
             foreach (GameObject root in roots) MarkDestroyed(root);
             roots.Clear();
             doomed.Clear();
@@ -89,6 +90,7 @@ namespace UnityEngine
                 {
                     MarkDestroyed(go);
                     Sleep(go);
+                    Ending(go);
                     Detach(go);
                 }
             doomed.Clear();
@@ -230,6 +232,13 @@ namespace UnityEngine
                     if (r.owner == mb) r.done = true;
                 Send(mb, "OnDisable");
             }
+        }
+
+        // OnDestroy to each behaviour that had its Awake.
+        static void Ending(GameObject go)
+        {
+            foreach (MonoBehaviour mb in Behaviours(go, true).ToList())
+                if (mb.awoken) Send(mb, "OnDestroy");
         }
 
         // Callers take the whole list before sending any message, since messages change the hierarchy.
