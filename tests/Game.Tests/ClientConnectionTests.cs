@@ -1,4 +1,4 @@
-// Online, part 1: menu, connection, errors and chat.
+// The client scene online: menu, connection, errors and chat.
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;

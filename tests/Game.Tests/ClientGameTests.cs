@@ -1,4 +1,4 @@
-// Online, part 2: rounds, permissions, build and attack, the end of the game and the cameras,
+// The client scene online: rounds, permissions, build and attack, the end of the game and the cameras,
 // with the server's part sent through the stand-in's console call.
 using Cinemachine;
 using UnityEngine;
