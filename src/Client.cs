@@ -252,17 +252,17 @@ public class Client : MonoBehaviour
             case "Build":   
                 Debug.Log("Build: " + statement);           
                 string playerBuildType = CMD[1];
-                string playerBuildType2 = CMD[2];
+                string buildObjectType = CMD[2];
                 // Indices are parsed with int.Parse, so non-numeric text throws here.
                 int playerBuildIndex = int.Parse(CMD[3]);
-                GameManagerClient.Instance.HandleBuild(playerBuildType, playerBuildType2, playerBuildIndex);
+                GameManagerClient.Instance.HandleBuild(playerBuildType, buildObjectType, playerBuildIndex);
                 break;
             case "Destroy":                
                 Debug.Log("Destroy: " + statement);           
                 string playerDestroyType = CMD[1];
-                string playerDestroyType2 = CMD[2];
+                string destroyObjectType = CMD[2];
                 int playerDestroyIndex = int.Parse(CMD[3]);
-                GameManagerClient.Instance.HandleDestroy(playerDestroyType, playerDestroyType2, playerDestroyIndex);
+                GameManagerClient.Instance.HandleDestroy(playerDestroyType, destroyObjectType, playerDestroyIndex);
                 break;
             case "SendTurnEnd":
                 Debug.Log("Turn End");
@@ -297,9 +297,9 @@ public class Client : MonoBehaviour
     /// <summary>
     /// Case-sensitive compare; "True" returns false.
     /// </summary>
-    private bool ConvertBool(string boool)
+    private bool ConvertBool(string value)
     {
-        if(boool == "true")
+        if(value == "true")
         {
             return true;
         }    
