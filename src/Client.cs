@@ -44,8 +44,7 @@ public class Client : MonoBehaviour
     /// </summary>
     private IEnumerator Timeout()
     {
-        float time = 10f;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(10f);
         if(!isConnected)
         {
             GameManagerClient.Instance.ErrorConnect("Timeout");

@@ -579,10 +579,9 @@ public class GameManagerClient : MonoBehaviour
     /// </summary>
     private IEnumerator SpawnPuff(Transform spawnpoint) 
     {    
-        float time = 2f;
         GameObject fx = Instantiate(puff, spawnpoint);
         fx.transform.parent = null;
-        yield return new WaitForSeconds(time);
+        yield return new WaitForSeconds(2f);
         Destroy(fx);
     }
 
